@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ShootAction : MonoBehaviour, IActionItem
+{
+    private Animator anim;
+    [SerializeField] private GameObject prefabProjectile; 
+
+
+    public void Init(Animator initAnim)
+    {
+        anim = initAnim;
+    }
+
+    public void Use()
+    {
+        // Uses the holder's rotation, so the projectile flies in the direction the fighter faces.
+        GameObject GO = Instantiate(prefabProjectile, transform.position, transform.parent.rotation);
+
+
+    }
+}
