@@ -29,7 +29,8 @@ public class CloseDoor : MonoBehaviour
         var currentTime = Time.time;
         if(currentTime >= impactTime + timeToWait)
         {
-            
+            body.angularVelocity = closingForce;
+            this.enabled = false;
         }
     }
 }
