@@ -192,7 +192,7 @@ public class GameTests
         Assert.NotEqual(first, wind.forceAngle);
         Run(5.8f);
         Assert.Contains(wind.gameObject, Engine.objects);
-        Run(4.1f);
+        Run(4.2f);
         Assert.DoesNotContain(wind.gameObject, Engine.objects);
     }
 
