@@ -15,6 +15,12 @@ public static class Arena
 
     public static object Get(object target, string field) => target.GetType().GetField(field, Fields).GetValue(target);
 
+    // The name of the texture that a renderer field of owner shows.
+    public static string Texture(object owner, string renderer) => ((Renderer)Get(owner, renderer)).material.textures["_BaseColorMap"].name;
+
+    // The angle of t's facing, its local right, from 0 to 360 degrees.
+    public static float Angle(Transform t) => (Mathf.Atan2(t.right.y, t.right.x) * Mathf.Rad2Deg + 360) % 360;
+
     // Serialized fields are set by their names, as the engine sets them.
     static T Add<T>(GameObject g, params object[] fields) where T : Component, new()
     {

@@ -40,7 +40,7 @@ while ((line = Console.ReadLine()) != null)
 
 static string At(GameObject o) => $"{o.name} at {(Vector2)o.transform.position}";
 
-static string Angle(Transform t) => $"{(Mathf.Atan2(t.right.y, t.right.x) * Mathf.Rad2Deg + 360) % 360:0} deg";
+static string Angle(Transform t) => $"{Arena.Angle(t):0} deg";
 
 static void Print()
 {
@@ -50,16 +50,15 @@ static void Print()
         if (o.GetComponent<PlayerController>() is PlayerController p)
         {
             var gauge = (Image)Arena.Get(p, "gaugeFill");
-            var texture = ((Renderer)Arena.Get(p, "rendBody")).material.textures["_BaseColorMap"];
             var held = (Item)Arena.Get(p, "grabbedObject");
-            Console.WriteLine($"fighter {Arena.Get(p, "textureIndex")}: {At(o)} facing {Angle(o.transform)}, gauge {gauge.fillAmount:0.00} {gauge.color}, body {texture.name}, holds {held?.gameObject.name ?? "nothing"}");
+            Console.WriteLine($"fighter {Arena.Get(p, "textureIndex")}: {At(o)} facing {Angle(o.transform)}, gauge {gauge.fillAmount:0.00} {gauge.color}, body {Arena.Texture(p, "rendBody")}, holds {held?.gameObject.name ?? "nothing"}");
         }
         else if (o.GetComponent<Item>() != null && o.transform.parent == null) Console.WriteLine($"item {At(o)}");
         else if (o.GetComponent<Projectile>() != null) Console.WriteLine($"projectile {At(o)}");
         else if (o.GetComponent<Puddle>() != null) Console.WriteLine($"puddle {At(o)}, scale {o.transform.localScale.x:0.00}");
         else if (o.GetComponent<AreaEffector2D>() is AreaEffector2D wind) Console.WriteLine($"wind zone {At(o)}, angle {wind.forceAngle:0} deg");
         else if (o.GetComponent<PlayerDead>() is PlayerDead d)
-            Console.WriteLine($"dead body {At(o)} turned {Angle(o.transform)}, textures {string.Join(" ", new[] { "rendBody", "rendHair", "rendHead" }.Select(r => ((Renderer)Arena.Get(d, r)).material.textures["_BaseColorMap"].name))}");
+            Console.WriteLine($"dead body {At(o)} turned {Angle(o.transform)}, textures {string.Join(" ", new[] { "rendBody", "rendHair", "rendHead" }.Select(r => Arena.Texture(d, r)))}");
         else if (o.GetComponent<CloseDoor>() != null) Console.WriteLine($"door {At(o)}, turned {Angle(o.transform)}");
     }
 }

@@ -43,9 +43,7 @@ public class GameTests
     static int Count<T>() where T : class => Engine.objects.Count(o => o.GetComponent<T>() != null && o.activeSelf);
     static float Life(PlayerController p) => (float)Get(p, "life");
     static Animator Anim(PlayerController p) => (Animator)Get(p, "anim");
-    static string Texture(object owner, string renderer) => ((Renderer)Get(owner, renderer)).material.textures["_BaseColorMap"].name;
     static Image Gauge(PlayerController p) => (Image)Get(p, "gaugeFill");
-    static float Angle(Transform t) => (Mathf.Atan2(t.right.y, t.right.x) * Mathf.Rad2Deg + 360) % 360;
 
     [Fact]
     public void PadsJoinWhenPadZeroHoldsItsLeftButton()
