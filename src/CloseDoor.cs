@@ -15,7 +15,7 @@ public class CloseDoor : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        if(collision.gameObject.tag == "Player")
+        if(collision.gameObject.tag == Global.PlayerTag)
         {
             // Each player contact restarts the wait, so the delay counts from the latest impact.
             impactTime = Time.time;
@@ -26,8 +26,7 @@ public class CloseDoor : MonoBehaviour
 
     private void FixedUpdate()
     {
-        var currentTime = Time.time;
-        if(currentTime >= impactTime + timeToWait)
+        if(Time.time >= impactTime + timeToWait)
         {
             body.angularVelocity = closingForce;
             this.enabled = false;
