@@ -14,7 +14,7 @@ public class ShootAction : MonoBehaviour, IActionItem
     public void Use()
     {
         // Uses the holder's rotation, so the projectile flies in the direction the fighter faces.
-        GameObject GO = Instantiate(prefabProjectile, transform.position, transform.parent.rotation);
+        Instantiate(prefabProjectile, transform.position, transform.parent.rotation);
 
 
     }

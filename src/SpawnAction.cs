@@ -23,7 +23,7 @@ public class SpawnAction : MonoBehaviour, IActionItem
         {
             // Placed distanceInFrontOfPlayer along the animator's forward, with a random spin
             // around Z.
-            GameObject GO = Instantiate(prefabToSpawn, transform.position + (anim.transform.forward*distanceInFrontOfPlayer), Quaternion.Euler(0, 0, Random.Range(0, 360f)));
+            Instantiate(prefabToSpawn, transform.position + (anim.transform.forward*distanceInFrontOfPlayer), Quaternion.Euler(0, 0, Random.Range(0, 360f)));
             // Cooldown as in the sound action; ActiveAgain must stay on this component for the
             // name-based Invoke.
             canActive = false;
