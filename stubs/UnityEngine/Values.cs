@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine, not the engine itself: maths, assets, the animator, the camera,
-// the UI image, input and scene loading; only what the game's scripts and the example call.
+// Stand-in for the Unity engine, not the engine itself: maths, assets, the animator, the camera
+// and input; only what the game's scripts and the example call.
 // Sounds and animator triggers are printed.
 using System;
 using System.Collections.Generic;
